@@ -3,10 +3,8 @@ using T2200DocAutomation.Core.Utils;
 
 namespace T2200DocAutomation.Core.Models;
 
-public class Employee : IEmployee
+public partial class Employee : IEmployee
 {
-    public bool IsDate1904 = false;
-
     private ExcelValue<string> _surname;
     private ExcelValue<string> _givenName;
     private ExcelValue<string> _sin;
@@ -113,9 +111,9 @@ public class Employee : IEmployee
     /// <returns></returns>
     public static ExcelValue<string>? StripCellReference(ExcelValue<string>? value)
     {
-        // Both the value and its CellReference must be non-blank, otherwise ArgumentException is
-        // thrown, so these properties can never be set to null.
-        if(string.IsNullOrWhiteSpace(value?.CellReference))
+        // A null value throws ArgumentException, so these properties can never be set to null. A
+        // blank CellReference, as the constructor gives, stays blank.
+        if(value is null)
         {
             throw new ArgumentException(
                 $"parameter value may not be null or whitespace or cell reference. Passed value: {value}"
@@ -128,12 +126,11 @@ public class Employee : IEmployee
                             StringSplitOptions.RemoveEmptyEntries)
                         .FirstOrDefault() ?? string.Empty;
 
-        // The Value and Type carry over unchanged and only the reference is replaced, e.g. "AB12"
-        // becomes "AB".
+        // The Value carries over unchanged and only the reference is replaced, e.g. "AB12" becomes
+        // "AB".
         return new ExcelValue<string>(
             value: value.Value,
-            cellReference: result,
-            type: value.Type
+            cellReference: result
         );
     }
 

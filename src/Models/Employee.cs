@@ -8,7 +8,7 @@ namespace T2200DocAutomation.Core.Models;
 /// One spreadsheet row. ExcelColumn attaches a header text to each property. The constructor fills
 /// every cell-value property with an empty value, so none starts out null.
 /// </summary>
-public class Employee
+public partial class Employee
 {
     /// <summary>
     /// Object initializers run after the constructor. Defaults built there always use false,

@@ -145,6 +145,13 @@ public class FinancialCellValue : IExcelCellValue
     /// </summary>
     private readonly bool _isEmpty;
 
+    /// <summary>
+    /// A value that comes from no cell, such as a default.
+    /// </summary>
+    public FinancialCellValue(string rawValue) : this(rawValue, string.Empty)
+    {
+    }
+
     public FinancialCellValue(string rawValue, string cellReference)
     {
         Value = rawValue;
