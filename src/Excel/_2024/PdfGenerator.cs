@@ -113,7 +113,7 @@ public class PdfGenerator : IPdfGenerator
         reader.SetUnethicalReading(true);
         // The template is only read from the embedded stream, and all changes go to the new file
         // at filePath.
-        PdfDocument pdfDoc = new PdfDocument(reader, new PdfWriter(filePath));
+        using PdfDocument pdfDoc = new PdfDocument(reader, new PdfWriter(filePath));
 
         // Get the form
         PdfAcroForm form = PdfAcroForm.GetAcroForm(pdfDoc, true);
@@ -513,7 +513,7 @@ public class PdfGenerator : IPdfGenerator
         using PdfReader reader = new PdfReader(pdfStream);
         reader.SetUnethicalReading(true);
         // Reads the embedded template and writes every change to filePath only.
-        PdfDocument pdfDoc = new PdfDocument(reader, new PdfWriter(filePath));
+        using PdfDocument pdfDoc = new PdfDocument(reader, new PdfWriter(filePath));
 
         // Get the form
         PdfAcroForm form = PdfAcroForm.GetAcroForm(pdfDoc, true);

@@ -43,8 +43,15 @@ public class PdfWriter
     }
 }
 
-public class PdfDocument
+public class PdfDocument : IDisposable
 {
+    private bool _closed;
+
+    /// <summary>
+    /// The writer's file, which the stamper writes to but leaves open.
+    /// </summary>
+    private readonly Stream _output;
+
     internal SharpPdf.PdfReader Reader {get;}
 
     /// <summary>
@@ -59,7 +66,8 @@ public class PdfDocument
 
     public PdfDocument(PdfReader reader, PdfWriter writer) : this(reader)
     {
-        Stamper = new SharpPdf.PdfStamper(Reader, writer.Output);
+        _output = writer.Output;
+        Stamper = new SharpPdf.PdfStamper(Reader, _output);
     }
 
     public int GetNumberOfPages() => Reader.NumberOfPages;
@@ -67,15 +75,23 @@ public class PdfDocument
     public PdfPage GetPage(int pageNum) => new(this, pageNum);
 
     /// <summary>
-    /// Writes the changed document to the writer's file and closes it.
+    /// Writes the changed document to the writer's file and closes it; a second call does nothing.
     /// </summary>
     public void Close()
     {
+        if (_closed)
+            return;
+        _closed = true;
         if (Stamper != null)
+        {
             Stamper.Close();
+            _output.Dispose();
+        }
         else
             Reader.Close();
     }
+
+    public void Dispose() => Close();
 }
 
 public class PdfPage
