@@ -12,7 +12,7 @@ public static class PdfFontLoader
     /// </summary>
     public static PdfFont LoadFont(string resourceFileName, Assembly? assembly = null)
     {
-        assembly ??= typeof(PdfFontLoader).Assembly; // By default, the signature font in Core
+        assembly ??= typeof(PdfFontLoader).Assembly; // Defaults to Core, which holds the signature font
 
         // Find the resource
         var resourceName = assembly.GetManifestResourceNames().FirstOrDefault(n =>
