@@ -82,7 +82,7 @@ public class ExcelDateValueIso8601 : IExcelCellValue
 
     public string ToDisplayString()
     {
-        return ConvertExcelDateToIso8601().ToString();
+        return ConvertExcelDateToIso8601();
     }
 }
 
@@ -121,7 +121,7 @@ public class ExcelDateValueIso8601NoHyphen : IExcelCellValue
 
     public string ToDisplayString()
     {
-        return ToYYYYMMDD().ToString();
+        return ToYYYYMMDD();
     }
 }
 

@@ -15,8 +15,7 @@ public class ExcelReader : IExcelReader
         await Task.Delay(1);
         // The first stored row is skipped, the next one must hold the headers, and every later row
         // becomes an employee. The sheet name must match exactly.
-        var employees = ReadWorkbookValues(filepath, 1, "Import Sheet");
-        return employees.employees;
+        return ReadWorkbookValues(filepath, 1, "Import Sheet").employees;
     }
 
     /// <summary>

@@ -97,7 +97,6 @@ public class PdfGenerator : IPdfGenerator
 
         // Get time stamp
         DateTime ts = DateTime.Now;
-        string timeStamp = ts.ToString("yyyy-MM-dd-h.mm tt");
         // The leading space is deliberate, because this text is appended straight after the
         // signature date. A time of 3:07 PM becomes " 3.07 PM". The AM/PM designator comes from
         // the current culture.
@@ -501,7 +500,6 @@ public class PdfGenerator : IPdfGenerator
 
         // Get time stamp
         DateTime ts = DateTime.Now;
-        string timeStamp = ts.ToString("yyyy-MM-dd-h.mm tt");
         string timeStampMetadata = ts.ToString(" h.mm tt");
 
         // Create unique file names for each employee using their last and first name and tax year

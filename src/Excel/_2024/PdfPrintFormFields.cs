@@ -56,7 +56,7 @@ namespace T2200DocAutomation.Core.Excel._2024
                     output.AppendLine($"- Name: {fieldName}, Type: {fieldType}");
                 }
                 // 📁 Set save directory and file name
-                string fileName = $"pdfFieldNames.txt";
+                string fileName = "pdfFieldNames.txt";
                 // Both text files go to a tmp folder under the application's base directory and
                 // are replaced on every run.
                 string fullPath = Path.Combine(_folderPath, "tmp", fileName);
@@ -92,8 +92,8 @@ namespace T2200DocAutomation.Core.Excel._2024
                         // The appearance state names are the values a radio group can be set to
                         // when filling the form.
                         var exportValues = field.GetAppearanceStates();
-                        Console.WriteLine($"   Available Export Values:");
-                        radioOutput.AppendLine($"   Available Export Values:");
+                        Console.WriteLine("   Available Export Values:");
+                        radioOutput.AppendLine("   Available Export Values:");
 
                         foreach (var export in exportValues)
                         {
@@ -109,7 +109,7 @@ namespace T2200DocAutomation.Core.Excel._2024
 
                 }
 
-                string radiofileName = $"pdfRadioFieldNames.txt";
+                string radiofileName = "pdfRadioFieldNames.txt";
                 string radioFullPath = Path.Combine(_folderPath, "tmp", radiofileName);
 
                 // 🛠 Ensure directory exists
