@@ -1,7 +1,3 @@
-using DocumentFormat.OpenXml.Wordprocessing;
-using Run = DocumentFormat.OpenXml.Wordprocessing.Run;
-using Text = DocumentFormat.OpenXml.Wordprocessing.Text;
-
 namespace T2200DocAutomation.Core.Models
 {
     /// <summary>
