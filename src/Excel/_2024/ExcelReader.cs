@@ -67,12 +67,12 @@ public class ExcelReader : IExcelReader
                 }
 
                 var sheets = workbookPart.Workbook.Sheets.Elements<Sheet>();
-                var firstSheet = GetSheetByName(sheets, sheetName);
+                var sheet = GetSheetByName(sheets, sheetName);
 
-                sb.AppendLine($"--- Sheet Name: {firstSheet.Name} ---");
-                sb.AppendLine($"--- Sheet Id: {firstSheet.Id} ---");
+                sb.AppendLine($"--- Sheet Name: {sheet.Name} ---");
+                sb.AppendLine($"--- Sheet Id: {sheet.Id} ---");
                 // Sheet.Id is a relationship id, resolved here to the worksheet part.
-                var worksheetPart = (WorksheetPart)workbookPart.GetPartById(firstSheet.Id!);
+                var worksheetPart = (WorksheetPart)workbookPart.GetPartById(sheet.Id!);
                 var sheetData = worksheetPart.Worksheet.Elements<SheetData>().FirstOrDefault();
                 if (sheetData == null)
                 {
@@ -119,7 +119,7 @@ public class ExcelReader : IExcelReader
 
                     bool isFirstCell = true;
 
-                    foreach (DocumentFormat.OpenXml.Spreadsheet.Cell cell in row.Elements<DocumentFormat.OpenXml.Spreadsheet.Cell>())
+                    foreach (Cell cell in row.Elements<Cell>())
                     {
                         // The text dump is tab-separated per row and includes unmapped cells.
                         // ReadAsync discards it.
@@ -230,7 +230,7 @@ public class ExcelReader : IExcelReader
         return cell.CellValue?.InnerText ?? string.Empty;
     }
 
-    public static (string Column, int Index) GetCellColumnInfo(DocumentFormat.OpenXml.Spreadsheet.Cell cell)
+    public static (string Column, int Index) GetCellColumnInfo(Cell cell)
     {
         if (cell.CellReference == null)
             throw new InvalidOperationException("CellReference is null");
@@ -252,7 +252,7 @@ public class ExcelReader : IExcelReader
         return (Column: columnString, Index: index);
     }
 
-    public static int GetColumnIndex(DocumentFormat.OpenXml.Spreadsheet.Cell cell)
+    public static int GetColumnIndex(Cell cell)
     {
         string columnString = GetColumnName(cell);
 
@@ -266,7 +266,7 @@ public class ExcelReader : IExcelReader
         return index;
     }
 
-    public static string GetColumnName(DocumentFormat.OpenXml.Spreadsheet.Cell cell)
+    public static string GetColumnName(Cell cell)
     {
         if (cell.CellReference == null)
             throw new InvalidOperationException("CellReference is null");

@@ -12,7 +12,7 @@ namespace T2200DocAutomation.Core.Excel._2024
     {
         public static void PrintFormFieldsToConsole()
         {
-            var _folderPath = AppContext.BaseDirectory;
+            var folderPath = AppContext.BaseDirectory;
             // UTF-8 output lets the emoji and any non-ASCII field names print correctly in the
             // console.
             Console.OutputEncoding = Encoding.UTF8;
@@ -59,9 +59,9 @@ namespace T2200DocAutomation.Core.Excel._2024
                 string fileName = "pdfFieldNames.txt";
                 // Both text files go to a tmp folder under the application's base directory and
                 // are replaced on every run.
-                string fullPath = Path.Combine(_folderPath, "tmp", fileName);
+                string fullPath = Path.Combine(folderPath, "tmp", fileName);
                 
-                Directory.CreateDirectory(Path.Combine(_folderPath, "tmp"));
+                Directory.CreateDirectory(Path.Combine(folderPath, "tmp"));
 
                 // 🛠 Ensure only one instance of filename
                 if (File.Exists(fullPath))
@@ -110,10 +110,10 @@ namespace T2200DocAutomation.Core.Excel._2024
                 }
 
                 string radiofileName = "pdfRadioFieldNames.txt";
-                string radioFullPath = Path.Combine(_folderPath, "tmp", radiofileName);
+                string radioFullPath = Path.Combine(folderPath, "tmp", radiofileName);
 
                 // 🛠 Ensure directory exists
-                Directory.CreateDirectory(Path.Combine(_folderPath, "tmp"));
+                Directory.CreateDirectory(Path.Combine(folderPath, "tmp"));
 
                 // 🛠 Ensure only one instance of filename
                 if (File.Exists(radioFullPath))
